@@ -25,6 +25,7 @@ public class FillController : MonoBehaviour
     {
         // The multiplier speeds up both the animation and the pitch of the pouring sound.
         speed *= GameManager.instance.SpeedMultiplier;
+        audioSource = GetComponent<AudioSource>();
 
         Invoke("StartGame", startTime);
     }
@@ -32,7 +33,6 @@ public class FillController : MonoBehaviour
     void StartGame()
     {
         animator.speed *= speed;
-        audioSource = GetComponent<AudioSource>();
         audioSource.pitch *= speed;
         audioSource.Play();
 
