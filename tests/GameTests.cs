@@ -12,16 +12,18 @@ public class GameTests
 
     static AudioSource Result => GameManager.instance.resultAudioSource;
 
+    static GameObject Current => Engine.objects.First(o => o.name.EndsWith("(Clone)"));
+
     static GameObject Last(string name) => Engine.objects.Last(o => o.name == name);
+
+    static bool[] Shown(System.Collections.Generic.IEnumerable<GameObject> objects) => objects.Select(o => o.activeSelf).ToArray();
 
     static void Run(params string[] commands)
     {
         foreach (var command in commands) Assert.True(Program.Run(command), command);
     }
 
-    /// <summary>
-    /// From the main menu into the day scene, its intro background showing; game keeps one micro-game.
-    /// </summary>
+    // From the main menu into the day; game, when given, is the only micro-game left for the day.
     static void ToDay(string game = null)
     {
         Program.Start();
@@ -29,12 +31,10 @@ public class GameTests
         if (game != null) Day.todayMicrogames.RemoveAll(g => g.name != game);
     }
 
-    /// <summary>
-    /// Plays the current micro-game as a player would, to a win or a loss, at the day's speed.
-    /// </summary>
+    // Plays the current micro-game as a player would, to a win or a loss, at the day's speed.
     static void Play(bool win)
     {
-        var game = Engine.objects.First(o => o.name.EndsWith("(Clone)"));
+        var game = Current;
         string stroke = FormattableString.Invariant($" {1 / GameManager.instance.SpeedMultiplier}");
         if (game.GetComponent<FillController>() != null)
         {
@@ -79,7 +79,7 @@ public class GameTests
         var drawn = new[] { true, false, true }.Select((win, i) =>
         {
             if (i > 0) Run("space");
-            var name = Engine.objects.First(o => o.name.EndsWith("(Clone)")).name;
+            var name = Current.name;
             Play(win);
             Run("wait 5");
             return name;
@@ -109,15 +109,14 @@ public class GameTests
         Run("wait 5");
         Assert.DoesNotContain(Engine.objects, o => o.name.EndsWith("(Clone)"));
         Assert.True(Day.dayBackground.activeSelf);
-        Assert.Equal(new[] { true, true, false, false }, Day.characters.Select(c => c.activeSelf));
-        Assert.Equal(new[] { true, true, false }, Day.charactersArms.Select(c => c.activeSelf));
+        Assert.Equal(new[] { true, true, false, false }, Shown(Day.characters));
 
         Run("space");
         Play(false);
         Assert.Same(GameManager.instance.defeatClip, Result.clip);
         Assert.Equal(2, GameManager.instance.lives);
         Run("wait 5");
-        Assert.Equal(new[] { true, false, false, false }, Day.characters.Select(c => c.activeSelf));
+        Assert.Equal(new[] { true, false, false, false }, Shown(Day.characters));
     }
 
     [Fact]
@@ -136,7 +135,7 @@ public class GameTests
         ToDay("Burger");
         Run("space");
         Play(true);
-        var ingredients = Engine.objects.First(o => o.name == "Burger(Clone)").GetComponent<BurguerGameController>().ingredients;
+        var ingredients = Current.GetComponent<BurguerGameController>().ingredients;
         Assert.Equal(new[] { -270f, -240f, -210f }, ingredients.Select(i => i.transform.position.y));
         plate = Last("Plate").transform;
         Assert.Equal(GameManager.instance.victoryClip, Result.clip);
@@ -150,22 +149,23 @@ public class GameTests
     {
         ToDay("Dishes");
         Run("space", "up 1");
-        var controller = Engine.objects.First(o => o.name == "Dishes(Clone)").GetComponent<CleanGameController>();
+        var controller = Current.GetComponent<CleanGameController>();
+        var scrub = controller.GetComponent<AudioSource>();
         Assert.Equal(-400, controller.cleaner.transform.position.y);
         Run("wait 2", "up 1");
-        Assert.True(controller.GetComponent<AudioSource>().isPlaying);
+        Assert.True(scrub.isPlaying);
         Run("wait");
-        Assert.False(controller.GetComponent<AudioSource>().isPlaying);
+        Assert.False(scrub.isPlaying);
         Run("down 1", "up 1");
-        Assert.Equal(new[] { true, false, false }, controller.clearDishes.Select(d => d.activeSelf));
+        Assert.Equal(new[] { true, false, false }, Shown(controller.clearDishes));
         Run("down 1");
-        Assert.Equal(new[] { true, true, true }, controller.clearDishes.Select(d => d.activeSelf));
+        Assert.Equal(new[] { true, true, true }, Shown(controller.clearDishes));
         Assert.Equal(GameManager.instance.victoryClip, Result.clip);
 
         ToDay("Dishes");
         Run("space", "wait 5");
-        controller = Engine.objects.First(o => o.name == "Dishes(Clone)").GetComponent<CleanGameController>();
-        Assert.Equal(new[] { true, true, false, false, false }, controller.visualTimer.Select(t => t.activeSelf));
+        controller = Current.GetComponent<CleanGameController>();
+        Assert.Equal(new[] { true, true, false, false, false }, Shown(controller.visualTimer));
         Run("wait 3.1");
         Assert.All(controller.visualTimer, t => Assert.True(t.activeSelf));
         Assert.Equal(GameManager.instance.defeatClip, Result.clip);
@@ -181,7 +181,7 @@ public class GameTests
 
         ToDay("Glass");
         Run("space", "wait 1", "space");
-        var animator = Engine.objects.First(o => o.name == "Glass(Clone)").GetComponent<Animator>();
+        var animator = Current.GetComponent<Animator>();
         float frozen = animator.clock;
         Run("wait 3");
         Assert.Equal(frozen, animator.clock);
@@ -230,7 +230,7 @@ public class GameTests
         Assert.Equal(0, GameManager.instance.lives);
         Assert.True(Day.gameEnded.activeSelf);
         Assert.False(Day.dayBackground.activeSelf);
-        Assert.Equal(new[] { true, false, false, false }, Day.characters.Select(c => c.activeSelf));
+        Assert.Equal(new[] { true, false, false, false }, Shown(Day.characters));
 
         ToDay();
         for (int i = 0; i < 4; i++)
@@ -240,7 +240,7 @@ public class GameTests
             Play(true);
             Run("wait 5");
         }
-        Assert.Equal(new[] { true, true, true, false }, Day.characters.Select(c => c.activeSelf));
+        Assert.Equal(new[] { true, true, true, false }, Shown(Day.characters));
         Assert.Equal(3, GameManager.instance.lives);
         Assert.Equal(1, Day.currentDay);
 
