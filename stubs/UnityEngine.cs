@@ -36,7 +36,7 @@ namespace UnityEngine
                 script.started = true;
                 Send(script, "Start");
             }
-            foreach (var script in scripts.Where(s => s.started && IsLive(s)).ToList())
+            foreach (var script in scripts.Where(s => s.started))
             {
                 if (IsLive(script)) Send(script, "Update");
             }

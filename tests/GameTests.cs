@@ -36,11 +36,12 @@ public class GameTests
     {
         var game = Current;
         string stroke = FormattableString.Invariant($" {1 / GameManager.instance.SpeedMultiplier}");
-        if (game.GetComponent<FillController>() != null)
+        if (game.GetComponent<FillController>() != null && !win) Run("wait 6");
+        else if (game.GetComponent<FillController>() != null)
         {
-            Run(win ? "wait 3" : "wait 6");
-            while (win && game.GetComponent<Animator>().clock < 2.1f) Run("wait");
-            Run(win ? "space" : "wait");
+            Run("wait 3");
+            while (game.GetComponent<Animator>().clock < 2.1f) Run("wait");
+            Run("space");
         }
         else if (game.GetComponent<CleanGameController>() != null) Run(win ? new[] { "wait 3", "up" + stroke, "down" + stroke, "up" + stroke, "down" + stroke } : new[] { "wait 8.5" });
         else if (!win) Run("left 3", "wait 3");
