@@ -10,8 +10,8 @@ public class FillController : MonoBehaviour
 
     bool gameEnded = false;
 
-    bool sweetSpoot = false;
-    bool sweetSpootStarted = false;
+    bool sweetSpot = false;
+    bool sweetSpotStarted = false;
 
     public Animator animator;
     public Animator animatorWithoutStream;
@@ -53,9 +53,9 @@ public class FillController : MonoBehaviour
     {
         if(Input.GetKeyDown(KeyCode.Space))
         {
-            if (!sweetSpoot)
+            if (!sweetSpot)
             {
-                if (!sweetSpootStarted)
+                if (!sweetSpotStarted)
                 {
                     // Pressing before the sweet spot has ever opened freezes the pour.
                     animator.speed = 0;
@@ -86,13 +86,13 @@ public class FillController : MonoBehaviour
     /// </summary>
     public void EnableSweetSpot()
     {
-        sweetSpootStarted = true;
-        sweetSpoot = true;
+        sweetSpotStarted = true;
+        sweetSpot = true;
     }
 
     public void DisableSweetSpot()
     {
-        sweetSpoot = false;
+        sweetSpot = false;
         // Closing the window ends the round as a loss if Space was not pressed in time.
         gameEnded = true;
         GameManager.instance.dayController.MicrogameFinished(false);
