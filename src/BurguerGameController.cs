@@ -24,10 +24,10 @@ public class BurguerGameController : MonoBehaviour
         }
 
         // The fixed 3 second delay is used here, not TimeToStart.
-        Invoke("StartAfterDalay", 3f);
+        Invoke("StartAfterDelay", 3f);
     }
 
-    void StartAfterDalay()
+    void StartAfterDelay()
     {
         ingredients[0].SetActive(true);
         background.SetActive(false);
@@ -36,7 +36,7 @@ public class BurguerGameController : MonoBehaviour
 
     public void ActivateNextIngredient()
     {
-        // Index 0 is already shown by StartAfterDalay, so each call reveals the next ingredient.
+        // Index 0 is already shown by StartAfterDelay, so each call reveals the next ingredient.
         currentIngredient++;
         if(currentIngredient < ingredients.Count)
         {
