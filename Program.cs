@@ -88,13 +88,11 @@ public static class Program
 
     static void MainMenu()
     {
-        Make("Main Camera", sprite: false).AddComponent<Camera>();
         Make("MainMenu").AddComponent<MainMenuController>();
     }
 
     static void Day()
     {
-        Make("Main Camera", sprite: false).AddComponent<Camera>();
         var manager = Make("GameManager", sprite: false);
         var game = manager.AddComponent<GameManager>();
         var day = manager.AddComponent<DayController>();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 public class Ingredient : MonoBehaviour
 {
@@ -18,7 +17,6 @@ public class Ingredient : MonoBehaviour
         audioSource = GetComponent<AudioSource>();
 
         float randomPosX = Random.Range(-750,750);
-        var viewportPoint = Camera.main.WorldToViewportPoint(new Vector3(randomPosX, 0, 0));
         transform.localPosition = new Vector3(randomPosX, transform.localPosition.y, transform.localPosition.z);
 
         burguerController = GetComponentInParent<BurguerGameController>();

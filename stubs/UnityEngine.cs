@@ -429,19 +429,6 @@ namespace UnityEngine
     {
         public float alpha = 1;
     }
-
-    public class Camera : Behaviour
-    {
-        public float width = 1920, height = 1080;
-
-        public static Camera main => Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            var offset = position - transform.position;
-            return new Vector3(offset.x / width + 0.5f, offset.y / height + 0.5f, offset.z);
-        }
-    }
 }
 
 namespace UnityEngine.SceneManagement
